@@ -54,7 +54,7 @@ namespace Alvotor.DirectX.Filters {
             // in both branches; only the device and passthrough values change, to 2/1 when enabled
             // and 0/0 when disabled.
             set {
-                RegistryKey key = Microsoft.Win32.Registry.LocalMachine;
+                RegistryKey key = Registry.LocalMachine;
                 try {
                     // Opened writable, which needs write access to HKEY_LOCAL_MACHINE. A missing
                     // key throws here instead of being created.
