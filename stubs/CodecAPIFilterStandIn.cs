@@ -35,21 +35,15 @@ namespace Alvotor.DirectX.Stubs {
             return property.Modifiable ? HResult.S_OK : HResult.S_FALSE;
         }
 
-        public int GetDefaultValue(Guid Api, out object Value) {
-            Property property;
-            Value = null;
-            if (!_properties.TryGetValue(Api, out property))
-                return HResult.E_NOTIMPL;
-            Value = property.DefaultValue;
-            return HResult.S_OK;
-        }
+        public int GetDefaultValue(Guid Api, out object Value) { return Get(Api, true, out Value); }
+        public int GetValue(Guid Api, out object Value) { return Get(Api, false, out Value); }
 
-        public int GetValue(Guid Api, out object Value) {
+        private int Get(Guid api, bool defaultValue, out object value) {
             Property property;
-            Value = null;
-            if (!_properties.TryGetValue(Api, out property))
+            value = null;
+            if (!_properties.TryGetValue(api, out property))
                 return HResult.E_NOTIMPL;
-            Value = property.Value;
+            value = defaultValue ? property.DefaultValue : property.Value;
             return HResult.S_OK;
         }
 

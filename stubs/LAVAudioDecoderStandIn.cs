@@ -71,13 +71,6 @@ namespace Alvotor.DirectX.Stubs {
             return Marshal.StringToHGlobalAnsi(value);
         }
 
-        private static void Switch<T>(HashSet<T> set, T item, bool enabled) {
-            if (enabled)
-                set.Add(item);
-            else
-                set.Remove(item);
-        }
-
         //
         // ILAVAudioSettings
         public int SetRuntimeConfig(bool runtimeConfig) {
@@ -106,13 +99,13 @@ namespace Alvotor.DirectX.Stubs {
 
         public bool GetFormatConfiguration(LAVAudioCodec codec) { return _codecs.Contains(codec); }
         public int SetFormatConfiguration(LAVAudioCodec codec, bool enabled) {
-            Switch(_codecs, codec, enabled);
+            _codecs.Switch(codec, enabled);
             return HResult.S_OK;
         }
 
         public bool GetBitstreamConfig(LAVBitstreamCodec codec) { return _bitstreaming.Contains(codec); }
         public int SetBitstreamConfig(LAVBitstreamCodec codec, bool enabled) {
-            Switch(_bitstreaming, codec, enabled);
+            _bitstreaming.Switch(codec, enabled);
             return HResult.S_OK;
         }
 
@@ -136,7 +129,7 @@ namespace Alvotor.DirectX.Stubs {
 
         public bool GetSampleFormat(LAVAudioSampleFormat format) { return _sampleFormats.Contains(format); }
         public int SetSampleFormat(LAVAudioSampleFormat format, bool enabled) {
-            Switch(_sampleFormats, format, enabled);
+            _sampleFormats.Switch(format, enabled);
             return HResult.S_OK;
         }
 

@@ -46,13 +46,6 @@ namespace Alvotor.DirectX.Stubs {
             _activeDecoderName = Marshal.StringToCoTaskMemUni(name);
         }
 
-        private static void Switch<T>(HashSet<T> set, T item, bool enabled) {
-            if (enabled)
-                set.Add(item);
-            else
-                set.Remove(item);
-        }
-
         //
         // ILAVVideoSettings
         public int SetRuntimeConfig(bool runtimeConfig) {
@@ -77,7 +70,7 @@ namespace Alvotor.DirectX.Stubs {
 
         public bool GetFormatConfiguration(LAVVideoCodec codec) { return _codecs.Contains(codec); }
         public int SetFormatConfiguration(LAVVideoCodec codec, bool enabled) {
-            Switch(_codecs, codec, enabled);
+            _codecs.Switch(codec, enabled);
             return HResult.S_OK;
         }
 
@@ -89,7 +82,7 @@ namespace Alvotor.DirectX.Stubs {
 
         public bool GetPixelFormat(LAVOutputPixelFormat format) { return _pixelFormats.Contains(format); }
         public int SetPixelFormat(LAVOutputPixelFormat format, bool enabled) {
-            Switch(_pixelFormats, format, enabled);
+            _pixelFormats.Switch(format, enabled);
             return HResult.S_OK;
         }
 
@@ -118,7 +111,7 @@ namespace Alvotor.DirectX.Stubs {
         public LAVHWAcceleration GetHWAccel() { return _hwAccel; }
 
         public int SetHWAccelCodec(LAVVideoHWCodec codec, bool enabled) {
-            Switch(_hwAccelCodecs, codec, enabled);
+            _hwAccelCodecs.Switch(codec, enabled);
             return HResult.S_OK;
         }
         public bool GetHWAccelCodec(LAVVideoHWCodec codec) { return _hwAccelCodecs.Contains(codec); }
