@@ -23,12 +23,12 @@ namespace Alvotor.DirectX.Stubs {
         private Dictionary<string, bool> _formats = new Dictionary<string, bool>();
 
         /// <summary>
-        /// The filter knows only the formats named here; each starts enabled.
+        /// The filter knows only the formats named here; each starts enabled. The other settings
+        /// start at their field defaults, which are the ones SetRuntimeConfig restores.
         /// </summary>
         public LAVSplitterStandIn(params string[] formats) {
             foreach (string format in formats)
                 _formats[format] = true;
-            SetRuntimeConfig(false);
         }
 
         /// <summary>
