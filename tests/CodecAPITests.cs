@@ -86,8 +86,9 @@ namespace Alvotor.DirectX.Tests {
             Assert.Equal(new[] { 1280, 720 }, new[] { width, height });
             Assert.True(codec.Video_PixelAspectRatio_Get(out width, out height));
             Assert.Equal(new[] { 16, 9 }, new[] { width, height });
-            Assert.True(codec.Video_InputScanType_Get(out width, out height));
-            Assert.Equal(new[] { 0, 2 }, new[] { width, height });
+            CodecAPI.VideoInputScanType scanType;
+            Assert.True(codec.Video_InputScanType_Get(out scanType));
+            Assert.Equal(CodecAPI.VideoInputScanType.Interlaced_UpperFieldFirst, scanType);
             Assert.Equal(CodecAPI.VideoCodecType.H264, codec.Video_CodecType_Get());
             Assert.Equal(CodecAPI.VideoDXVAMode.VLD, codec.Video_DXVAMode_Get());
             Assert.Equal(CodecAPI.VideoDXVABusEncryption.AES, codec.Video_DXVABusEncryption_Get());
@@ -137,6 +138,11 @@ namespace Alvotor.DirectX.Tests {
             Assert.False(codec.Video_FastDecodeMode_IsSupported());
             Assert.Equal(CodecAPI.VideoFastDecodeMode.Unknown, codec.Video_FastDecodeMode_Get());
             Assert.False(codec.Video_FastDecodeMode_Set(CodecAPI.VideoFastDecodeMode.Compliant));
+            int width, height;
+            CodecAPI.VideoInputScanType scanType;
+            Assert.False(codec.Video_ImageSize_Get(out width, out height));
+            Assert.False(codec.Video_PixelAspectRatio_Get(out width, out height));
+            Assert.False(codec.Video_InputScanType_Get(out scanType));
         }
 
         [Fact]

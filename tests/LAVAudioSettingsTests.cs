@@ -77,32 +77,30 @@ namespace Alvotor.DirectX.Tests {
         }
 
         [Fact]
-        public void DynamicRangeCompression_SendsTheOtherHalfOfThePairAsLastKnown() {
+        public void PairedSettings_SettingOneHalfKeepsTheOtherHalfInTheFilter() {
             _filter.SetDRC(true, 40);
-            LAVAudioSettings settings = new LAVAudioSettings((IBaseFilter)_filter);
-            Assert.True(settings.DynamicRangeCompression);
-            settings.DynamicRangeCompressionLevel = 60;
-            AssertDRC(true, 60);
+            _filter.SetAudioDelay(true, 100);
+            new LAVAudioSettings((IBaseFilter)_filter).DynamicRangeCompressionLevel = 60;
+            new LAVAudioSettings((IBaseFilter)_filter).AudioDelayTime = 250;
+            AssertPair(_filter.GetDRC, true, 60);
+            AssertPair(_filter.GetAudioDelay, true, 250);
 
             _filter.SetDRC(false, 40);
+            _filter.SetAudioDelay(false, 100);
             new LAVAudioSettings((IBaseFilter)_filter).DynamicRangeCompression = true;
-            AssertDRC(true, 0);
+            new LAVAudioSettings((IBaseFilter)_filter).AudioDelay = true;
+            AssertPair(_filter.GetDRC, true, 40);
+            AssertPair(_filter.GetAudioDelay, true, 100);
         }
 
-        private void AssertDRC(bool enabled, int level) {
+        private delegate int PairRead(out bool enabled, out int value);
+
+        private static void AssertPair(PairRead read, bool enabled, int value) {
             bool filterEnabled;
-            int filterLevel;
-            _filter.GetDRC(out filterEnabled, out filterLevel);
+            int filterValue;
+            read(out filterEnabled, out filterValue);
             Assert.Equal(enabled, filterEnabled);
-            Assert.Equal(level, filterLevel);
-        }
-
-        [Fact]
-        public void AudioDelayTime_SetAloneDoesNotSwitchTheDelayOn() {
-            LAVAudioSettings settings = new LAVAudioSettings((IBaseFilter)_filter);
-            settings.AudioDelayTime = 250;
-            Assert.False(settings.AudioDelay);
-            Assert.Equal(250, settings.AudioDelayTime);
+            Assert.Equal(value, filterValue);
         }
 
         [Fact]
@@ -121,7 +119,7 @@ namespace Alvotor.DirectX.Tests {
             status.DisableVolumeStats();
             Assert.False(_filter.GetExpandMono());
             Assert.True(_filter.GetFormatConfiguration(LAVAudioCodec.AC3));
-            AssertDRC(false, 0);
+            AssertPair(_filter.GetDRC, false, 0);
 
             Assert.False(settings.IsCodecEnabled(LAVAudioCodec.AC3) || settings.AutoAVSync || settings.AudioDelay);
             Assert.Equal(0, settings.DynamicRangeCompressionLevel);

@@ -67,8 +67,6 @@ namespace Alvotor.DirectX.Filters.LAV {
                     return false;
                 }
                 else {
-                    // Refreshes both cached fields, so a later set of the level sends the enabled
-                    // flag as the filter last reported it.
                     _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
                     return _dynamicRangeComporessionEnabled;
                 }
@@ -76,8 +74,8 @@ namespace Alvotor.DirectX.Filters.LAV {
             set {
                 if (_interface == null)
                     return;
-                // If neither getter has run since construction, the level sent alongside this is
-                // still 0.
+                // Reads the pair first, so the level sent alongside this is the filter's own.
+                _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
                 _dynamicRangeComporessionEnabled = value;
                 _interface.SetDRC(_dynamicRangeComporessionEnabled, _dynamicRangeComporessionLevel);
             }
@@ -95,7 +93,7 @@ namespace Alvotor.DirectX.Filters.LAV {
             set {
                 if (_interface == null)
                     return;
-                // Sends the cached enabled flag, which is false until one of the getters has run.
+                _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
                 _dynamicRangeComporessionLevel = value;
                 _interface.SetDRC(_dynamicRangeComporessionEnabled, _dynamicRangeComporessionLevel);
             }
@@ -248,8 +246,9 @@ namespace Alvotor.DirectX.Filters.LAV {
             set {
                 if (_interface == null)
                     return;
+                // Reads the pair first, so the delay time sent with this is the filter's own.
+                _interface.GetAudioDelay(out _audioDelayEnabled, out _audioDelayTime);
                 _audioDelayEnabled = value;
-                // The delay time sent with this is 0 until a getter or the time setter has run.
                 _interface.SetAudioDelay(_audioDelayEnabled, _audioDelayTime);
             }
         }
@@ -267,8 +266,9 @@ namespace Alvotor.DirectX.Filters.LAV {
             set {
                 if (_interface == null)
                     return;
-                // Pairs the new time with the cached enabled flag, so setting the time alone does
+                // Pairs the new time with the filter's enabled flag, so setting the time alone does
                 // not switch the delay on.
+                _interface.GetAudioDelay(out _audioDelayEnabled, out _audioDelayTime);
                 _audioDelayTime = value;
                 _interface.SetAudioDelay(_audioDelayEnabled, _audioDelayTime);
             }

@@ -649,9 +649,11 @@ namespace Alvotor.DirectX.Filters.Microsoft
 
             try
             {
-                // Widening to UInt64 before masking keeps the shift free of sign effects from the
-                // int result.
-                UInt64 tmp = (UInt64)Get_IntegerUI32(CodecAPIs.AVDecVideoImageSize);
+                // A failed read gives -1, which is no size. Widening to UInt64 before masking keeps
+                // the shift free of sign effects from the int result.
+                int value = Get_IntegerUI32(CodecAPIs.AVDecVideoImageSize);
+                if (value == -1) { return false; }
+                UInt64 tmp = (UInt64)value;
 
                 width = (int)((tmp & 0xFFFF0000) >> 0x10);
                 height = (int)((tmp & 0x0000FFFF));
@@ -676,17 +678,16 @@ namespace Alvotor.DirectX.Filters.Microsoft
             return IsModifiable(CodecAPIs.AVDecVideoInputScanType);
         }
 
-        public bool Video_InputScanType_Get(out int width, out int height)
+        public bool Video_InputScanType_Get(out VideoInputScanType scanType)
         {
-            width = 0;
-            height = 0;
+            scanType = VideoInputScanType.Unknown;
 
             try
             {
-                UInt64 tmp = (UInt64)Get_IntegerUI32(CodecAPIs.AVDecVideoInputScanType);
+                int value = Get_IntegerUI32(CodecAPIs.AVDecVideoInputScanType);
+                if (value == -1) { return false; }
 
-                width = (int)((tmp & 0xFFFF0000) >> 0x10);
-                height = (int)((tmp & 0x0000FFFF));
+                scanType = (VideoInputScanType)value;
 
                 return true;
             }
@@ -716,8 +717,10 @@ namespace Alvotor.DirectX.Filters.Microsoft
             try
             {
                 // Same packing as the image size: the high 16 bits go to width and the low 16 to
-                // height. For example 0x00100009 gives 16 and 9.
-                UInt64 tmp = (UInt64)Get_IntegerUI32(CodecAPIs.AVDecVideoPixelAspectRatio);
+                // height. For example 0x00100009 gives 16 and 9. A failed read gives -1.
+                int value = Get_IntegerUI32(CodecAPIs.AVDecVideoPixelAspectRatio);
+                if (value == -1) { return false; }
+                UInt64 tmp = (UInt64)value;
 
                 width = (int)((tmp & 0xFFFF0000) >> 0x10);
                 height = (int)((tmp & 0x0000FFFF));
