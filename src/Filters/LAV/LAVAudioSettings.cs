@@ -17,8 +17,8 @@ namespace Alvotor.DirectX.Filters.LAV {
         /// Level and flag are cached together because the native getter and setter take both at
         /// once. Setting one sends the cached value of the other.
         /// </summary>
-        private bool    _dynamicRangeComporessionEnabled;
-        private int     _dynamicRangeComporessionLevel;
+        private bool    _dynamicRangeCompressionEnabled;
+        private int     _dynamicRangeCompressionLevel;
 
         /// <summary>
         /// Cached pair for the same reason as the compression pair above.
@@ -67,17 +67,17 @@ namespace Alvotor.DirectX.Filters.LAV {
                     return false;
                 }
                 else {
-                    _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
-                    return _dynamicRangeComporessionEnabled;
+                    _interface.GetDRC(out _dynamicRangeCompressionEnabled, out _dynamicRangeCompressionLevel);
+                    return _dynamicRangeCompressionEnabled;
                 }
             }
             set {
                 if (_interface == null)
                     return;
                 // Reads the pair first, so the level sent alongside this is the filter's own.
-                _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
-                _dynamicRangeComporessionEnabled = value;
-                _interface.SetDRC(_dynamicRangeComporessionEnabled, _dynamicRangeComporessionLevel);
+                _interface.GetDRC(out _dynamicRangeCompressionEnabled, out _dynamicRangeCompressionLevel);
+                _dynamicRangeCompressionEnabled = value;
+                _interface.SetDRC(_dynamicRangeCompressionEnabled, _dynamicRangeCompressionLevel);
             }
         }
         public int DynamicRangeCompressionLevel {
@@ -86,16 +86,16 @@ namespace Alvotor.DirectX.Filters.LAV {
                     return 0;
                 }
                 else {
-                    _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
-                    return _dynamicRangeComporessionLevel;
+                    _interface.GetDRC(out _dynamicRangeCompressionEnabled, out _dynamicRangeCompressionLevel);
+                    return _dynamicRangeCompressionLevel;
                 }
             }
             set {
                 if (_interface == null)
                     return;
-                _interface.GetDRC(out _dynamicRangeComporessionEnabled, out _dynamicRangeComporessionLevel);
-                _dynamicRangeComporessionLevel = value;
-                _interface.SetDRC(_dynamicRangeComporessionEnabled, _dynamicRangeComporessionLevel);
+                _interface.GetDRC(out _dynamicRangeCompressionEnabled, out _dynamicRangeCompressionLevel);
+                _dynamicRangeCompressionLevel = value;
+                _interface.SetDRC(_dynamicRangeCompressionEnabled, _dynamicRangeCompressionLevel);
             }
         }
 
