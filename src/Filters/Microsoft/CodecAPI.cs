@@ -340,7 +340,7 @@ namespace Alvotor.DirectX.Filters.Microsoft
             if (_interface.GetValue(apiGuid, out obj) == 0 &&
                 obj.GetType().Name.Equals("Byte") == true)
             {
-                return (int)(byte)obj;
+                return (byte)obj;
             }
 
             return defaultValue;
@@ -355,7 +355,7 @@ namespace Alvotor.DirectX.Filters.Microsoft
             if (_interface.GetDefaultValue(apiGuid, out obj) == 0 &&
                 obj.GetType().Name.Equals("Byte") == true)
             {
-                return (int)(byte)obj;
+                return (byte)obj;
             }
 
             return defaultValue;
