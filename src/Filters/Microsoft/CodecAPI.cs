@@ -618,8 +618,8 @@ namespace Alvotor.DirectX.Filters.Microsoft
         /// </summary>
         public bool Video_FastDecodeMode_Set(int mode)
         {
-            if (mode < 0) { throw new ArgumentException("mode must be Zero (0) or greater"); }
-            if (mode > 32) { throw new ArgumentException("mode must be 32 or less"); }
+            if (mode < (int)VideoFastDecodeMode.Compliant) { throw new ArgumentException("mode must be Zero (0) or greater"); }
+            if (mode > (int)VideoFastDecodeMode.Fastest) { throw new ArgumentException("mode must be 32 or less"); }
 
             return Set_IntegerUI32(CodecAPIs.AVDecVideoFastDecodeMode, mode);
         }
@@ -814,8 +814,8 @@ namespace Alvotor.DirectX.Filters.Microsoft
         /// </summary>
         public bool Video_SWPowerLevel_Set(int level)
         {
-            if (level < 0) { throw new ArgumentException("level must be Zero (0) or greater"); }
-            if (level > 100) { throw new ArgumentException("level must be 100 or less"); }
+            if (level < (int)VideoSWPowerLevel.BatteryLife) { throw new ArgumentException("level must be Zero (0) or greater"); }
+            if (level > (int)VideoSWPowerLevel.VideoQuality) { throw new ArgumentException("level must be 100 or less"); }
 
             return Set_IntegerUI32(CodecAPIs.AVDecVideoSWPowerLevel, level);
         }
