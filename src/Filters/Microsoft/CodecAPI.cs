@@ -653,10 +653,10 @@ namespace Alvotor.DirectX.Filters.Microsoft
                 // the shift free of sign effects from the int result.
                 int value = Get_IntegerUI32(CodecAPIs.AVDecVideoImageSize);
                 if (value == -1) { return false; }
-                UInt64 tmp = (UInt64)value;
+                UInt64 packed = (UInt64)value;
 
-                width = (int)((tmp & 0xFFFF0000) >> 0x10);
-                height = (int)((tmp & 0x0000FFFF));
+                width = (int)((packed & 0xFFFF0000) >> 0x10);
+                height = (int)((packed & 0x0000FFFF));
 
                 return true;
             }
@@ -720,10 +720,10 @@ namespace Alvotor.DirectX.Filters.Microsoft
                 // height. For example 0x00100009 gives 16 and 9. A failed read gives -1.
                 int value = Get_IntegerUI32(CodecAPIs.AVDecVideoPixelAspectRatio);
                 if (value == -1) { return false; }
-                UInt64 tmp = (UInt64)value;
+                UInt64 packed = (UInt64)value;
 
-                width = (int)((tmp & 0xFFFF0000) >> 0x10);
-                height = (int)((tmp & 0x0000FFFF));
+                width = (int)((packed & 0xFFFF0000) >> 0x10);
+                height = (int)((packed & 0x0000FFFF));
 
                 return true;
             }
@@ -1070,14 +1070,14 @@ namespace Alvotor.DirectX.Filters.Microsoft
         /// </summary>
         public AudioCommonOutputFormat Audio_CommonOutputFormat_Get()
         {
-            string tmp = Get_StringBSTR(CodecAPIs.AVDecCommonOutputFormat);
+            string guidString = Get_StringBSTR(CodecAPIs.AVDecCommonOutputFormat);
             Guid guid = Guid.Empty;
 
             try
             {
                 // A string that does not parse as a GUID throws here. The catch leaves guid as
                 // Guid.Empty, which matches no format and falls through to Unknown.
-                guid = new Guid(tmp);
+                guid = new Guid(guidString);
             }
             catch { }
 
@@ -1104,12 +1104,12 @@ namespace Alvotor.DirectX.Filters.Microsoft
 
         public AudioCommonOutputFormat Audio_CommonOutputFormat_GetDefault()
         {
-            string tmp = Get_StringBSTR_Default(CodecAPIs.AVDecCommonOutputFormat);
+            string guidString = Get_StringBSTR_Default(CodecAPIs.AVDecCommonOutputFormat);
             Guid guid = Guid.Empty;
 
             try
             {
-                guid = new Guid(tmp);
+                guid = new Guid(guidString);
             }
             catch { }
 
