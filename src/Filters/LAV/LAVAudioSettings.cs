@@ -15,7 +15,7 @@ namespace Alvotor.DirectX.Filters.LAV {
 
         /// <summary>
         /// Level and flag are cached together because the native getter and setter take both at
-        /// once. Setting one sends the cached value of the other.
+        /// once. Setting one reads the pair first, so the filter's own value of the other is sent.
         /// </summary>
         private bool    _dynamicRangeCompressionEnabled;
         private int     _dynamicRangeCompressionLevel;
