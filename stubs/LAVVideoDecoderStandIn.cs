@@ -99,12 +99,13 @@ namespace Alvotor.DirectX.Stubs {
         public bool GetDeintForce() { return _deintForce; }
 
         /// <summary>
-        /// 0 when the acceleration is absent, 1 when present, 2 when present and the one chosen.
+        /// Unsupported when the acceleration is absent, Supported when present, Active when present
+        /// and the one chosen.
         /// </summary>
         public int CheckHWAccelSupport(LAVHWAcceleration hwAccel) {
             if (!PresentHWAccelerations.Contains(hwAccel))
-                return 0;
-            return hwAccel == _hwAccel ? 2 : 1;
+                return (int)LAVHWAccelerationStatus.Unsupported;
+            return (int)(hwAccel == _hwAccel ? LAVHWAccelerationStatus.Active : LAVHWAccelerationStatus.Supported);
         }
 
         public int SetHWAccel(LAVHWAcceleration hwAccel) { _hwAccel = hwAccel; return HResult.S_OK; }
